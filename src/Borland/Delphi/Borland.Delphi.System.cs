@@ -1,0 +1,327 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace Borland.Delphi
+{
+   [TUnitName("Borland.Delphi.System")]
+   public class EDiskFull : ERuntimeError
+   { 
+      public EDiskFull(){}
+   
+      public EDiskFull(string message) : base(message){}
+   
+      public EDiskFull(string message, System.Exception innerException) : base(message, innerException){}
+      //class static methods, variables, constants, and properties
+      //class static constructor
+      static EDiskFull()
+      {
+         RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.Units.System).TypeHandle);
+      }
+
+      [System.CLSCompliant(false), ComVisible(false)]
+      public new class EDiskFullClassInfo : ERuntimeError.ERuntimeErrorClassInfo
+      { 
+      //virtual constructors defined in this class
+         public static EDiskFullClassInfo Instance = new EDiskFullClassInfo();
+
+      //constructor for metaclasses
+         public EDiskFullClassInfo()
+         {
+            FInstanceTypeHandle = typeof(EDiskFull).TypeHandle;
+            FClassParent = ERuntimeError.ERuntimeErrorClassInfo.Instance;
+         }
+      //static class constructor
+         static EDiskFullClassInfo()
+         {
+            RuntimeHelpers.RunClassConstructor(typeof(EDiskFull).TypeHandle);
+         }
+
+         public override object CreateInstance()// virtual constructor Create
+         {
+            object __result;
+            __result = new EDiskFull();
+            return __result;
+         }
+   
+         public override object CreateInstance(string message)// virtual constructor Create
+         {
+            object __result;
+            __result = new EDiskFull(message);
+            return __result;
+         }
+   
+         public override object CreateInstance(string message, System.Exception innerException)// virtual constructor Create
+         {
+            object __result;
+            __result = new EDiskFull(message, innerException);
+            return __result;
+         }
+      }  // class EDiskFullClassInfo
+
+   }
+
+   [TUnitName("Borland.Delphi.System")]
+   public class EInvalidInput : ERuntimeError
+   { 
+      public EInvalidInput(){}
+   
+      public EInvalidInput(string message) : base(message){}
+   
+      public EInvalidInput(string message, System.Exception innerException) : base(message, innerException){}
+      //class static methods, variables, constants, and properties
+      //class static constructor
+      static EInvalidInput()
+      {
+         RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.Units.System).TypeHandle);
+      }
+
+      [System.CLSCompliant(false), ComVisible(false)]
+      public new class EInvalidInputClassInfo : ERuntimeError.ERuntimeErrorClassInfo
+      { 
+      //virtual constructors defined in this class
+         public static EInvalidInputClassInfo Instance = new EInvalidInputClassInfo();
+
+      //constructor for metaclasses
+         public EInvalidInputClassInfo()
+         {
+            FInstanceTypeHandle = typeof(EInvalidInput).TypeHandle;
+            FClassParent = ERuntimeError.ERuntimeErrorClassInfo.Instance;
+         }
+      //static class constructor
+         static EInvalidInputClassInfo()
+         {
+            RuntimeHelpers.RunClassConstructor(typeof(EInvalidInput).TypeHandle);
+         }
+
+         public override object CreateInstance()// virtual constructor Create
+         {
+            object __result;
+            __result = new EInvalidInput();
+            return __result;
+         }
+   
+         public override object CreateInstance(string message)// virtual constructor Create
+         {
+            object __result;
+            __result = new EInvalidInput(message);
+            return __result;
+         }
+   
+         public override object CreateInstance(string message, System.Exception innerException)// virtual constructor Create
+         {
+            object __result;
+            __result = new EInvalidInput(message, innerException);
+            return __result;
+         }
+      }  // class EInvalidInputClassInfo
+
+   }
+
+   [TUnitName("Borland.Delphi.System")]
+   public class EClassDelegatorError : System.Exception
+   { 
+      public EClassDelegatorError(){}
+   
+      public EClassDelegatorError(string message) : base(message){}
+   
+      public EClassDelegatorError(string message, System.Exception innerException) : base(message, innerException){}
+      //class static methods, variables, constants, and properties
+      //class static constructor
+      static EClassDelegatorError()
+      {
+         RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.Units.System).TypeHandle);
+      }
+
+      [System.CLSCompliant(false), ComVisible(false)]
+      public class EClassDelegatorErrorClassInfo : ClassReference
+      { 
+      //virtual constructors defined in this class
+         public static EClassDelegatorErrorClassInfo Instance = new EClassDelegatorErrorClassInfo();
+
+      //constructor for metaclasses
+         public EClassDelegatorErrorClassInfo()
+         {
+            FInstanceTypeHandle = typeof(EClassDelegatorError).TypeHandle;
+         }
+      //static class constructor
+         static EClassDelegatorErrorClassInfo()
+         {
+            RuntimeHelpers.RunClassConstructor(typeof(EClassDelegatorError).TypeHandle);
+         }
+
+         public virtual object CreateInstance()// virtual constructor Create
+         {
+            object __result;
+            __result = new EClassDelegatorError();
+            return __result;
+         }
+   
+         public virtual object CreateInstance(string message)// virtual constructor Create
+         {
+            object __result;
+            __result = new EClassDelegatorError(message);
+            return __result;
+         }
+   
+         public virtual object CreateInstance(string message, System.Exception innerException)// virtual constructor Create
+         {
+            object __result;
+            __result = new EClassDelegatorError(message, innerException);
+            return __result;
+         }
+      }  // class EClassDelegatorErrorClassInfo
+
+   }
+
+   internal class TextDeviceFactory : ITextDeviceFactory
+   { 
+      public int Open(Text t, ushort Mode)
+      {
+         int e = 0;
+         if (t.@Mode - 55217 <= 2)
+         {
+            if (Mode == 55217)
+            {
+               t.@Reader = new System.IO.StreamReader(t.@Filename, Borland.Delphi.Units.System.@AnsiEncoding, true);
+               t.@Writer = null;
+            }
+            else
+            {
+               if ((Mode & 55218) == 55218)
+               {
+                  t.@Writer = new System.IO.StreamWriter(t.@Filename, Mode == 55219);
+                  t.@Reader = null;
+               }
+            }
+            if (e == 0)
+            {
+               t.@Mode = Mode;
+            }
+         }
+         return e;
+      }
+   
+      public int Close(Text t)
+      {
+         if (t.@Reader != null)
+         {
+            ((System.IO.StreamReader)t.@Reader).BaseStream.Close();
+         }
+         if (t.@Writer != null)
+         {
+            ((System.IO.StreamWriter)t.@Writer).BaseStream.Close();
+         }
+         t.@Reader = null;
+         t.@Writer = null;
+         t.@Mode = 55216;
+         int e = 0;
+         return e;
+      }
+   
+   
+      public void Free()
+      {
+         TObjectHelper.Free(this);
+      }
+   
+      [return: TAliasType(typeof(ClassReference))]
+      public ClassReference ClassType()
+      {
+         return TObjectHelper.ClassType(this);
+      }
+      [TMethod(TClassMethodTable.Virtual)]
+      public static string ClassName(TextDeviceFactoryClassInfo Self)
+      { 
+      //System.Object
+         return TObjectHelper.ClassName(Self);
+      }
+   
+      [TMethod(TClassMethodTable.Virtual)]
+      public static bool ClassNameIs(TextDeviceFactoryClassInfo Self, [In] string Name)
+      { 
+      //System.Object
+         return TObjectHelper.ClassNameIs(Self, Name);
+      }
+   
+      [TMethod(TClassMethodTable.Virtual)]
+      [return: TAliasType(typeof(ClassReference))]
+      public static ClassReference ClassParent(TextDeviceFactoryClassInfo Self)
+      { 
+      //System.Object
+         return TObjectHelper.ClassParent(Self);
+      }
+   
+      [TMethod(TClassMethodTable.Virtual)]
+      public static System.Type ClassInfo(TextDeviceFactoryClassInfo Self)
+      { 
+      //System.Object
+         return TObjectHelper.ClassInfo(Self);
+      }
+   
+      [TMethod(TClassMethodTable.Virtual)]
+      public static bool InheritsFrom(TextDeviceFactoryClassInfo Self, ClassReference AClass)
+      { 
+      //System.Object
+         return TObjectHelper.InheritsFrom(Self, AClass);
+      }
+   
+      [TMethod(TClassMethodTable.Virtual)]
+      public static System.Reflection.MemberInfo MethodAddress(TextDeviceFactoryClassInfo Self, [In] string AName)
+      { 
+      //System.Object
+         return TObjectHelper.MethodAddress(Self, AName);
+      }
+   
+      [TMethod(TClassMethodTable.Virtual)]
+      public static string MethodName(TextDeviceFactoryClassInfo Self, System.Reflection.MemberInfo ACode)
+      { 
+      //System.Object
+         return TObjectHelper.MethodName(Self, ACode);
+      }
+   
+      public object FieldAddress([In] string AName)
+      { 
+      //System.Object
+         return TObjectHelper.FieldAddress(this, AName);
+      }
+   
+      public void Dispatch(ref object Message)
+      { 
+      //System.Object
+         TObjectHelper.Dispatch(this, ref Message);
+      }
+   
+      //class static methods, variables, constants, and properties
+      //class static constructor
+      static TextDeviceFactory()
+      {
+         RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.Units.System).TypeHandle);
+      }
+
+      [System.CLSCompliant(false), ComVisible(false)]
+      protected internal class TextDeviceFactoryClassInfo : ClassReference
+      { 
+      //virtual constructors defined in this class
+         public static TextDeviceFactoryClassInfo Instance = new TextDeviceFactoryClassInfo();
+
+      //constructor for metaclasses
+         public TextDeviceFactoryClassInfo()
+         {
+            FInstanceTypeHandle = typeof(TextDeviceFactory).TypeHandle;
+         }
+      //static class constructor
+         static TextDeviceFactoryClassInfo()
+         {
+            RuntimeHelpers.RunClassConstructor(typeof(TextDeviceFactory).TypeHandle);
+         }
+
+         public virtual object CreateInstance()// virtual constructor Create
+         {
+            object __result;
+            __result = new TextDeviceFactory();
+            return __result;
+         }
+      }  // class TextDeviceFactoryClassInfo
+
+   }
+}

@@ -1,0 +1,2 @@
+using WebForm1.Units;
+using WebForm1;
