@@ -136,3 +136,11 @@ namespace WebForm1
 
    }
 }
+
+namespace WebForm1.Units
+{
+   //The unit WebForm1's class: the unit has no initialization.
+   public class WebForm1
+   {
+   }
+}

@@ -324,4 +324,207 @@ namespace Borland.Delphi
       }  // class TextDeviceFactoryClassInfo
 
    }
+
+   [TUnitName("Borland.Delphi.System")]
+   public class ERuntimeError : System.Exception
+   { 
+      public ERuntimeError(){}
+   
+      public ERuntimeError(string message) : base(message){}
+   
+      public ERuntimeError(string message, System.Exception innerException) : base(message, innerException){}
+      //class static methods, variables, constants, and properties
+      //class static constructor
+      static ERuntimeError()
+      {
+         RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.Units.System).TypeHandle);
+      }
+
+      [System.CLSCompliant(false), ComVisible(false)]
+      public class ERuntimeErrorClassInfo : ClassReference
+      { 
+      //virtual constructors defined in this class
+         public static ERuntimeErrorClassInfo Instance = new ERuntimeErrorClassInfo();
+
+      //constructor for metaclasses
+         public ERuntimeErrorClassInfo()
+         {
+            FInstanceTypeHandle = typeof(ERuntimeError).TypeHandle;
+         }
+      //static class constructor
+         static ERuntimeErrorClassInfo()
+         {
+            RuntimeHelpers.RunClassConstructor(typeof(ERuntimeError).TypeHandle);
+         }
+
+         public virtual object CreateInstance()// virtual constructor Create
+         {
+            object __result;
+            __result = new ERuntimeError();
+            return __result;
+         }
+   
+         public virtual object CreateInstance(string message)// virtual constructor Create
+         {
+            object __result;
+            __result = new ERuntimeError(message);
+            return __result;
+         }
+   
+         public virtual object CreateInstance(string message, System.Exception innerException)// virtual constructor Create
+         {
+            object __result;
+            __result = new ERuntimeError(message, innerException);
+            return __result;
+         }
+      }  // class ERuntimeErrorClassInfo
+
+   }
+
+   //The name of the Delphi unit that declares the class.
+   [System.AttributeUsage(System.AttributeTargets.Class)]
+   public class TUnitNameAttribute : System.Attribute
+   {
+      public string UnitName;
+
+      public TUnitNameAttribute(string UnitName)
+      {
+         this.UnitName = UnitName;
+      }
+   }
+
+   //The Delphi type that a .NET type stands for.
+   public class TAliasTypeAttribute : System.Attribute
+   {
+      public System.Type AliasType;
+
+      public TAliasTypeAttribute(System.Type AliasType)
+      {
+         this.AliasType = AliasType;
+      }
+   }
+
+   public enum TClassMethodTable
+   {
+      Virtual
+   }
+
+   //A class method: its first parameter, Self, is the class reference.
+   [System.AttributeUsage(System.AttributeTargets.Method)]
+   public class TMethodAttribute : System.Attribute
+   {
+      public TClassMethodTable MethodTable;
+
+      public TMethodAttribute(TClassMethodTable MethodTable)
+      {
+         this.MethodTable = MethodTable;
+      }
+   }
+
+   //The class reference (metaclass): the class it refers to, and its parent's class reference.
+   public class ClassReference
+   {
+      protected internal System.RuntimeTypeHandle FInstanceTypeHandle;
+      protected internal ClassReference FClassParent;
+   }
+
+   //The text file record.
+   public class Text
+   {
+      public string Filename;
+      public ushort Mode;
+      public System.IO.TextReader Reader;
+      public System.IO.TextWriter Writer;
+   }
+
+   public interface ITextDeviceFactory
+   {
+      int Open(Text t, ushort Mode);
+      int Close(Text t);
+   }
+
+   //The TObject members, for the classes that forward to them.
+   public class TObjectHelper
+   {
+      private const System.Reflection.BindingFlags AllMembers = System.Reflection.BindingFlags.Public
+         | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static;
+
+      public static ClassReference ClassType(object Self)
+      {
+         System.Type ClassInfoType = Self.GetType().GetNestedType(Self.GetType().Name + "ClassInfo", AllMembers);
+         return (ClassReference)ClassInfoType.GetField("Instance").GetValue(null);
+      }
+
+      public static string ClassName(ClassReference cls)
+      {
+         return TObjectHelper.ClassInfo(cls).Name;
+      }
+
+      public static bool ClassNameIs(ClassReference cls, string Name)
+      {
+         return string.Compare(TObjectHelper.ClassName(cls), Name, true) == 0;
+      }
+
+      public static ClassReference ClassParent(ClassReference cls)
+      {
+         return cls.FClassParent;
+      }
+
+      public static System.Type ClassInfo(ClassReference cls)
+      {
+         return System.Type.GetTypeFromHandle(cls.FInstanceTypeHandle);
+      }
+
+      public static bool InheritsFrom(ClassReference cls, ClassReference AClass)
+      {
+         System.Type Ancestor = TObjectHelper.ClassInfo(AClass);
+         return TObjectHelper.ClassInfo(cls) == Ancestor || TObjectHelper.ClassInfo(cls).IsSubclassOf(Ancestor);
+      }
+
+      public static System.Reflection.MemberInfo MethodAddress(ClassReference cls, string AName)
+      {
+      //Delphi names are not case sensitive.
+         return System.Array.Find(TObjectHelper.ClassInfo(cls).GetMethods(AllMembers), m => string.Compare(m.Name, AName, true) == 0);
+      }
+
+      public static string MethodName(ClassReference cls, System.Reflection.MemberInfo ACode)
+      {
+         return ACode == null ? "" : ACode.Name;
+      }
+
+      public static object FieldAddress(object Self, string AName)
+      {
+         return Self.GetType().GetField(AName, AllMembers);
+      }
+
+      public static void Dispatch(object Self, ref object Message)
+      {
+      //A class without a DefaultHandler ignores the message, as TObject's does.
+         System.Reflection.MethodInfo Handler = Self.GetType().GetMethod("DefaultHandler", AllMembers, null,
+            new System.Type[] { typeof(object).MakeByRefType() }, null);
+         if (Handler != null)
+         {
+            object[] Args = new object[] { Message };
+            Handler.Invoke(Self, Args);
+            Message = Args[0];
+         }
+      }
+
+      public static void Free(object Self)
+      {
+         if (Self is System.IDisposable)
+         {
+            ((System.IDisposable)Self).Dispose();
+         }
+      }
+   }
+}
+
+namespace Borland.Delphi.Units
+{
+   //The unit Borland.Delphi.System's class: its variables.
+   public class System
+   {
+      public static global::System.Text.Encoding AnsiEncoding = global::System.Text.Encoding.Default;
+   }
 }
