@@ -18,12 +18,13 @@ namespace WebForm1
    
       private void InitializeComponent()
       {
+         System.Configuration.AppSettingsReader configurationAppSettings = new System.Configuration.AppSettingsReader();
          this.BdpConnection1 = new Borland.Data.Provider.BdpConnection();
          this.DataGrid1.CancelCommand += new System.Web.UI.WebControls.DataGridCommandEventHandler(this.DataGrid1_CancelCommand);
          this.DataGrid1.EditCommand += new System.Web.UI.WebControls.DataGridCommandEventHandler(this.DataGrid1_EditCommand);
          this.DataGrid1.UpdateCommand += new System.Web.UI.WebControls.DataGridCommandEventHandler(this.DataGrid1_UpdateCommand);
          this.BdpConnection1.ConnectionOptions = "waitonlocks=False;transaction isolation=ReadCommitted;commitretain=False;sqldialect=3;servercharset=;rolename=myrole";
-         this.BdpConnection1.ConnectionString = "assembly=Borland.Data.Interbase, Version=2.0.0.0, Culture=neutral, PublicKeyToken=91d62ebb5b0d1b1b;vendorclient=gds32.dll;database=localhost:C:\\BiblData\\IB_BIBL.gdb;provider=Interbase;username=<db-user>;password=<db-password>";
+         this.BdpConnection1.ConnectionString = ((string)(configurationAppSettings.GetValue("BdpConnection1.ConnectionString", typeof(string))));
          this.Load += new System.EventHandler(this.Page_Load);
       }
    
