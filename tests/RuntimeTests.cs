@@ -50,6 +50,23 @@ namespace DataGridEdit.Tests
          Assert.Equal("onetwo", t.Reader.ReadToEnd());
          Factory.Close(t);
          Assert.Null(t.Reader);
+         //Text outside ASCII reads back as written, on a machine whose ANSI code page is Latin-1.
+         System.Text.Encoding Ansi = Borland.Delphi.Units.System.AnsiEncoding;
+         Borland.Delphi.Units.System.AnsiEncoding = System.Text.Encoding.GetEncoding(28591);
+         try
+         {
+            Factory.Open(t, 55218);
+            t.Writer.Write("café");
+            t.Writer.Flush();
+            Factory.Close(t);
+            Factory.Open(t, 55217);
+            Assert.Equal("café", t.Reader.ReadToEnd());
+            Factory.Close(t);
+         }
+         finally
+         {
+            Borland.Delphi.Units.System.AnsiEncoding = Ansi;
+         }
          File.Delete(t.Filename);
       }
 

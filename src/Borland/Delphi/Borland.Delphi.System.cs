@@ -189,7 +189,7 @@ namespace Borland.Delphi
             {
                if ((Mode & 55218) == 55218)
                {
-                  t.@Writer = new System.IO.StreamWriter(t.@Filename, Mode == 55219);
+                  t.@Writer = new System.IO.StreamWriter(t.@Filename, Mode == 55219, Borland.Delphi.Units.System.@AnsiEncoding);
                   t.@Reader = null;
                }
             }
