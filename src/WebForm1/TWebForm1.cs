@@ -50,13 +50,13 @@ namespace WebForm1
          System.Web.UI.WebControls.TextBox TextBox1 = (System.Web.UI.WebControls.TextBox)(((TableRow) e.Item).Cells[1]).Controls[0];
          string TheNewName = TextBox1.Text;
       //Build an Update command using the Connection and other variables.
-         Borland.Data.Provider.BdpCommand InsertCommand = new Borland.Data.Provider.BdpCommand("UPDATE TYPES SET TNAME=? WHERE TYPEID=" + Index, this.BdpConnection1 , null);
-         Borland.Data.Provider.BdpParameter NameParam = InsertCommand.Parameters.Add("TNAME", Borland.Data.Common.BdpType.String);
+         Borland.Data.Provider.BdpCommand UpdateCommand = new Borland.Data.Provider.BdpCommand("UPDATE TYPES SET TNAME=? WHERE TYPEID=" + Index, this.BdpConnection1 , null);
+         Borland.Data.Provider.BdpParameter NameParam = UpdateCommand.Parameters.Add("TNAME", Borland.Data.Common.BdpType.String);
          NameParam.Value = TheNewName;
       //Open the connection, Execute the Command, and Close() the Connection.
          this.BdpConnection1.Open();
-         InsertCommand.Prepare();
-         InsertCommand.ExecuteNonQuery();
+         UpdateCommand.Prepare();
+         UpdateCommand.ExecuteNonQuery();
          this.BdpConnection1.Close();
       //Turns the rows back to read only by setting the edit item to -1.
       //Note: This must be done before the DataGrid1 is rebound.
