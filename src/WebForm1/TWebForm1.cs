@@ -47,7 +47,7 @@ namespace WebForm1
       //for ease of use in building the sql statement.
          string Index = e.Item.ItemIndex.ToString();
       //Retrieve the new value from the textbox control.
-         System.Web.UI.WebControls.TextBox TextBox1 = (System.Web.UI.WebControls.TextBox)(((TableRow) e.Item).Cells[1]).Controls[0];
+         System.Web.UI.WebControls.TextBox TextBox1 = (System.Web.UI.WebControls.TextBox)e.Item.Cells[1].Controls[0];
          string TheNewName = TextBox1.Text;
       //Build an Update command using the Connection and other variables.
          Borland.Data.Provider.BdpCommand UpdateCommand = new Borland.Data.Provider.BdpCommand("UPDATE TYPES SET TNAME=? WHERE TYPEID=" + Index, this.BdpConnection1 , null);
@@ -96,7 +96,7 @@ namespace WebForm1
       //Open the connection
          this.BdpConnection1.Open();
       //bind the data reader to the DataGrid control
-         this.DataGrid1.DataSource = (object) MyCommand.ExecuteReader();
+         this.DataGrid1.DataSource = MyCommand.ExecuteReader();
          this.DataGrid1.DataBind();
       //close the connection
          this.BdpConnection1.Close();
