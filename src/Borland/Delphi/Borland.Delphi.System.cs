@@ -178,24 +178,24 @@ namespace Borland.Delphi
       public int Open(Text t, ushort Mode)
       {
          int e = 0;
-         if (t.@Mode - 55217 <= 2)
+         if (t.Mode - 55217 <= 2)
          {
             if (Mode == 55217)
             {
-               t.@Reader = new System.IO.StreamReader(t.@Filename, Borland.Delphi.Units.System.@AnsiEncoding, true);
-               t.@Writer = null;
+               t.Reader = new System.IO.StreamReader(t.Filename, Borland.Delphi.Units.System.AnsiEncoding, true);
+               t.Writer = null;
             }
             else
             {
                if ((Mode & 55218) == 55218)
                {
-                  t.@Writer = new System.IO.StreamWriter(t.@Filename, Mode == 55219, Borland.Delphi.Units.System.@AnsiEncoding);
-                  t.@Reader = null;
+                  t.Writer = new System.IO.StreamWriter(t.Filename, Mode == 55219, Borland.Delphi.Units.System.AnsiEncoding);
+                  t.Reader = null;
                }
             }
             if (e == 0)
             {
-               t.@Mode = Mode;
+               t.Mode = Mode;
             }
          }
          return e;
@@ -203,17 +203,17 @@ namespace Borland.Delphi
    
       public int Close(Text t)
       {
-         if (t.@Reader != null)
+         if (t.Reader != null)
          {
-            ((System.IO.StreamReader)t.@Reader).BaseStream.Close();
+            ((System.IO.StreamReader)t.Reader).BaseStream.Close();
          }
-         if (t.@Writer != null)
+         if (t.Writer != null)
          {
-            ((System.IO.StreamWriter)t.@Writer).BaseStream.Close();
+            ((System.IO.StreamWriter)t.Writer).BaseStream.Close();
          }
-         t.@Reader = null;
-         t.@Writer = null;
-         t.@Mode = 55216;
+         t.Reader = null;
+         t.Writer = null;
+         t.Mode = 55216;
          int e = 0;
          return e;
       }
