@@ -214,8 +214,7 @@ namespace Borland.Delphi
          t.Reader = null;
          t.Writer = null;
          t.Mode = 55216;
-         int e = 0;
-         return e;
+         return 0;
       }
    
    
