@@ -6,7 +6,7 @@ using Xunit;
 
 namespace DataGridEdit.Tests
 {
-   //Jobs 1-4: the page that ./start serves, used as a browser uses it.
+   //The page that ./start serves, used as a browser uses it.
    public class PageTests
    {
       private const string Url = "http://localhost:8080/WebForm1.aspx";

@@ -7,7 +7,7 @@ namespace DataGridEdit.Tests
 {
    public class RuntimeTests
    {
-      //Job 5: exceptions made through their class references.
+      //Exceptions made through their class references.
       [Fact]
       public void ExceptionsAreMadeByClassReference()
       {
@@ -26,7 +26,7 @@ namespace DataGridEdit.Tests
          Assert.Same(ERuntimeError.ERuntimeErrorClassInfo.Instance, TObjectHelper.ClassParent(EInvalidInput.EInvalidInputClassInfo.Instance));
       }
 
-      //Job 6: a text file written, read back and appended to.
+      //A text file written, read back and appended to.
       [Fact]
       public void TextDeviceWritesReadsAndAppends()
       {
@@ -70,7 +70,7 @@ namespace DataGridEdit.Tests
          File.Delete(t.Filename);
       }
 
-      //Job 7: the TObject members answer from the real classes.
+      //The TObject members answer from the real classes.
       [Fact]
       public void ClassInformationComesFromTheClasses()
       {
